@@ -27,7 +27,8 @@ public class ShootBall : MonoBehaviour {
 
 	IEnumerator Shoot () {
 		Vector3 direction = transform.up;
-		for (int i = 0; i < balls; i++) {
+		int count = balls;
+		for (int i = 0; i < count; i++) {
 			GameObject b = Instantiate (ball, transform.position, Quaternion.identity);
 			b.GetComponent<Rigidbody2D> ().velocity = direction * speed;
 			yield return new WaitForSeconds (0.1f);
