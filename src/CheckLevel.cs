@@ -30,7 +30,7 @@ public class CheckLevel : MonoBehaviour {
                     child.transform.parent = Camera.main.transform;
                     child.transform.GetChild(0).GetComponent<Animator>().SetBool("Deactivate", true);
                     
-                    Destroy(child, 10);
+                    Destroy(child.gameObject, 10);
                 }
                 
             }
