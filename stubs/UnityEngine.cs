@@ -276,7 +276,7 @@ namespace UnityEngine {
 					Send (m, "Start");
 				}
 			foreach (var m in Scripts ())
-				if (m.started && m.gameObject.live && m.enabled)
+				if (m.gameObject.live)
 					Send (m, "Update");
 			foreach (var r in routines.ToList ())
 				if (r.due <= (r.real ? Time.realtimeSinceStartup : Time.time) && routines.Remove (r) && !r.owner.gameObject.destroyed)
