@@ -43,7 +43,7 @@ for (int turn = 1; turn <= 6; turn++) {
 		Engine.Contact (balls [0], box.gameObject);
 		Console.WriteLine ($"  box hit: {box.number}");
 	}
-	var plus = Object.FindObjectsOfType<DestroyPlus> ().FirstOrDefault (p => p.GetComponent<CircleCollider2D> ().enabled);
+	var plus = LivePickup ();
 	if (plus != null) {
 		Engine.Contact (balls [0], plus.gameObject);
 		Console.WriteLine ($"  pickup collected: {game.shootBall.ballsToAdd} more ball(s) next turn");
@@ -56,7 +56,7 @@ for (int turn = 1; turn <= 6; turn++) {
 Frames (10);
 Console.WriteLine ($"10 s later, pickups under the camera: {game.mainCamera.transform.GetComponentsInChildren<DestroyPlus> ().Length}");
 
-var landing = Object.FindObjectsOfType<DestroyPlus> ().FirstOrDefault (p => p.GetComponent<CircleCollider2D> ().enabled);
+var landing = LivePickup ();
 if (landing != null) {
 	Engine.Contact (landing.gameObject, Object.FindObjectsOfType<BoxDestroy> ().First ().gameObject);
 	Engine.Step ();
@@ -73,3 +73,6 @@ Console.WriteLine ("Opened " + Application.openedURLs.Last ());
 game.goToScene.EnterScene ("Menu");
 Frames (1.05f);
 Console.WriteLine ("Loaded scene " + Application.loadedLevel);
+
+// A pickup still in a row: collected and leftover ones have their collider off.
+DestroyPlus LivePickup () => Object.FindObjectsOfType<DestroyPlus> ().FirstOrDefault (p => p.GetComponent<CircleCollider2D> ().enabled);
