@@ -79,7 +79,7 @@ public class AimLine : MonoBehaviour {
 
 		// smoothTime is a per-frame blend fraction: 1 snaps to the pointer, smaller values ease
 		// towards it.
-		transform.rotation= Quaternion.Euler(Vector3.Lerp (transform.eulerAngles, new Vector3 (0, 0, angel + 90), smoothTime));
+		transform.rotation= Quaternion.Euler(new Vector3 (0, 0, Mathf.LerpAngle (transform.eulerAngles.z, angel + 90, smoothTime)));
 
 		if (canShoot) {
 			ball1.SetActive (true);

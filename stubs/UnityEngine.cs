@@ -43,6 +43,11 @@ namespace UnityEngine {
 		public const float Rad2Deg = 180 / MathF.PI;
 		public static float Clamp (float v, float min, float max) => Math.Clamp (v, min, max);
 		public static float Atan2 (float y, float x) => MathF.Atan2 (y, x);
+		// Blends along the shorter way round, so 350 to 10 passes through 0.
+		public static float LerpAngle (float a, float b, float t) {
+			float d = ((b - a) % 360 + 360) % 360;
+			return a + (d > 180 ? d - 360 : d) * Clamp (t, 0, 1);
+		}
 	}
 
 	public static class Random {

@@ -108,6 +108,10 @@ public class JobTests {
 		Assert.Equal (21.8f, game.aim.transform.eulerAngles.z, 1);
 		Pointer (-0.5f, 0.5f, true);
 		Assert.Equal (5, game.aimLine.distance);
+		game.aimLine.smoothTime = 0.5f;
+		for (int frame = 0; frame < 30; frame++)
+			Pointer (0.5f, 2.5f, true);
+		Assert.Equal (338.2f, game.aim.transform.eulerAngles.z, 1);
 	}
 
 	[Fact]
