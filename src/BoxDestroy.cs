@@ -9,9 +9,6 @@ public class BoxDestroy : MonoBehaviour {
     public int number;
     // Use this for initialization
     void Start () {
-        // Reseeds the shared Unity random state from the clock's millisecond (0 to 999).
-        Random.InitState(System.DateTime.Now.Millisecond);
-
         // r is 0, 1 or 2, so one box in three starts at the level number and the rest at double;
         // at level 4 that is 4 or 8.
         int r = Random.Range(0, 3);

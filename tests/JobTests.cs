@@ -91,6 +91,8 @@ public class JobTests {
 			game.generator.Generate ();
 			Engine.Step ();
 		}
+		var many = Row (Enumerable.Repeat (game.box, 30).ToArray ()).transform.GetComponentsInChildren<BoxDestroy> ();
+		Assert.Equal (2, many.Select (b => b.number).Distinct ().Count ());
 	}
 
 	[Fact]
