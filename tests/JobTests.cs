@@ -222,10 +222,14 @@ public class JobTests {
 	[Fact]
 	public void PickupOnABoxRemovesItself () {
 		Game ();
-		var plus = In<DestroyPlus> (Row (game.plusOne));
-		Engine.Contact (plus.gameObject, Object.FindObjectsOfType<BoxDestroy> ().First ().gameObject);
+		var row = Row (game.box, game.plusOne);
+		var plus = In<DestroyPlus> (row);
+		Engine.Contact (plus.gameObject, In<BoxDestroy> (row).gameObject);
 		Engine.Step ();
 		Assert.DoesNotContain (plus, Object.FindObjectsOfType<DestroyPlus> ());
+		Break (Fire (), In<BoxDestroy> (row));
+		Frames (0.55f);
+		Assert.DoesNotContain (row.GetComponent<CheckLevel> (), Object.FindObjectsOfType<CheckLevel> ());
 	}
 
 	[Fact]
