@@ -38,7 +38,7 @@ public class Generator : MonoBehaviour {
         if (r == 1)
         {
             slot1Used = true;
-            GameObject p = Instantiate(box, slot1, Quaternion.identity) as GameObject;
+            GameObject p = Instantiate(box, slot1, Quaternion.identity);
             // localPosition is set after parenting so the slot offset is relative to the row, not
             // the world.
             p.transform.parent = o.transform;
@@ -54,7 +54,7 @@ public class Generator : MonoBehaviour {
         if (r1 == 1)
         {
             slot2Used = true;
-            GameObject p = Instantiate(box, slot2, Quaternion.identity) as GameObject;
+            GameObject p = Instantiate(box, slot2, Quaternion.identity);
             p.transform.parent = o.transform;
             p.transform.localPosition = slot2;
         }
@@ -66,7 +66,7 @@ public class Generator : MonoBehaviour {
         if (r2 == 1)
         {
             slot3Used = true;
-            GameObject p = Instantiate(box, slot3, Quaternion.identity) as GameObject;
+            GameObject p = Instantiate(box, slot3, Quaternion.identity);
             p.transform.parent = o.transform;
             p.transform.localPosition = slot3;
         }
@@ -78,7 +78,7 @@ public class Generator : MonoBehaviour {
         if (r3 == 1)
         {
             slot4Used = true;
-            GameObject p = Instantiate(box, slot4, Quaternion.identity) as GameObject;
+            GameObject p = Instantiate(box, slot4, Quaternion.identity);
             p.transform.parent = o.transform;
             p.transform.localPosition = slot4;
         }
@@ -89,7 +89,7 @@ public class Generator : MonoBehaviour {
         if (r4 == 1)
         {
             slot5Used = true;
-            GameObject p = Instantiate(box, slot5, Quaternion.identity) as GameObject;
+            GameObject p = Instantiate(box, slot5, Quaternion.identity);
             p.transform.parent = o.transform;
             p.transform.localPosition = slot5;
         }
@@ -104,7 +104,7 @@ public class Generator : MonoBehaviour {
             int l1 = Random.Range(1, 3);
             if (l1 == 1)
             {
-                GameObject p = Instantiate(plusOne, slot1, Quaternion.identity) as GameObject;
+                GameObject p = Instantiate(plusOne, slot1, Quaternion.identity);
                 p.transform.parent = o.transform;
                 p.transform.localPosition = slot1;
             }
@@ -114,7 +114,7 @@ public class Generator : MonoBehaviour {
             int l1 = Random.Range(1, 3);
             if (l1 == 1)
             {
-                GameObject p = Instantiate(plusOne, slot2, Quaternion.identity) as GameObject;
+                GameObject p = Instantiate(plusOne, slot2, Quaternion.identity);
                 p.transform.parent = o.transform;
                 p.transform.localPosition = slot2;
             }
@@ -124,7 +124,7 @@ public class Generator : MonoBehaviour {
             int l1 = Random.Range(1, 3);
             if (l1 == 1)
             {
-                GameObject p = Instantiate(plusOne, slot3, Quaternion.identity) as GameObject;
+                GameObject p = Instantiate(plusOne, slot3, Quaternion.identity);
                 p.transform.parent = o.transform;
                 p.transform.localPosition = slot3;
             }
@@ -134,7 +134,7 @@ public class Generator : MonoBehaviour {
             int l1 = Random.Range(1, 3);
             if (l1 == 1)
             {
-                GameObject p = Instantiate(plusOne, slot4, Quaternion.identity) as GameObject;
+                GameObject p = Instantiate(plusOne, slot4, Quaternion.identity);
                 p.transform.parent = o.transform;
                 p.transform.localPosition = slot4;
             }
@@ -144,7 +144,7 @@ public class Generator : MonoBehaviour {
             int l1 = Random.Range(1, 3);
             if (l1 == 1)
             {
-                GameObject p = Instantiate(plusOne, slot5, Quaternion.identity) as GameObject;
+                GameObject p = Instantiate(plusOne, slot5, Quaternion.identity);
                 p.transform.parent = o.transform;
                 p.transform.localPosition = slot5;
             }
@@ -153,7 +153,7 @@ public class Generator : MonoBehaviour {
         // already hold a pickup.
         if (slot1Used == false && slot2Used == false && slot3Used == false && slot4Used == false && slot5Used == false)
         {
-            GameObject p = Instantiate(box, slot1, Quaternion.identity) as GameObject;
+            GameObject p = Instantiate(box, slot1, Quaternion.identity);
             p.transform.parent = o.transform;
             p.transform.localPosition = slot1;
         }
