@@ -30,7 +30,7 @@ public class Generator : MonoBehaviour {
     public void Generate()
     {
         Random.InitState(System.DateTime.Now.Millisecond);
-        GameObject o =  Instantiate(level);
+        GameObject row =  Instantiate(level);
 
         // The integer upper bound is exclusive, so r is 1 or 2 and each slot gets a box half the
         // time.
@@ -41,7 +41,7 @@ public class Generator : MonoBehaviour {
             GameObject p = Instantiate(box, slot1, Quaternion.identity);
             // localPosition is set after parenting so the slot offset is relative to the row, not
             // the world.
-            p.transform.parent = o.transform;
+            p.transform.parent = row.transform;
             p.transform.localPosition = slot1;
             
         }
@@ -55,7 +55,7 @@ public class Generator : MonoBehaviour {
         {
             slot2Used = true;
             GameObject p = Instantiate(box, slot2, Quaternion.identity);
-            p.transform.parent = o.transform;
+            p.transform.parent = row.transform;
             p.transform.localPosition = slot2;
         }
         else {
@@ -67,7 +67,7 @@ public class Generator : MonoBehaviour {
         {
             slot3Used = true;
             GameObject p = Instantiate(box, slot3, Quaternion.identity);
-            p.transform.parent = o.transform;
+            p.transform.parent = row.transform;
             p.transform.localPosition = slot3;
         }
         else {
@@ -79,7 +79,7 @@ public class Generator : MonoBehaviour {
         {
             slot4Used = true;
             GameObject p = Instantiate(box, slot4, Quaternion.identity);
-            p.transform.parent = o.transform;
+            p.transform.parent = row.transform;
             p.transform.localPosition = slot4;
         }
         else {
@@ -90,7 +90,7 @@ public class Generator : MonoBehaviour {
         {
             slot5Used = true;
             GameObject p = Instantiate(box, slot5, Quaternion.identity);
-            p.transform.parent = o.transform;
+            p.transform.parent = row.transform;
             p.transform.localPosition = slot5;
         }
         else {
@@ -105,7 +105,7 @@ public class Generator : MonoBehaviour {
             if (l1 == 1)
             {
                 GameObject p = Instantiate(plusOne, slot1, Quaternion.identity);
-                p.transform.parent = o.transform;
+                p.transform.parent = row.transform;
                 p.transform.localPosition = slot1;
             }
         }
@@ -115,7 +115,7 @@ public class Generator : MonoBehaviour {
             if (l1 == 1)
             {
                 GameObject p = Instantiate(plusOne, slot2, Quaternion.identity);
-                p.transform.parent = o.transform;
+                p.transform.parent = row.transform;
                 p.transform.localPosition = slot2;
             }
         }
@@ -125,7 +125,7 @@ public class Generator : MonoBehaviour {
             if (l1 == 1)
             {
                 GameObject p = Instantiate(plusOne, slot3, Quaternion.identity);
-                p.transform.parent = o.transform;
+                p.transform.parent = row.transform;
                 p.transform.localPosition = slot3;
             }
         }
@@ -135,7 +135,7 @@ public class Generator : MonoBehaviour {
             if (l1 == 1)
             {
                 GameObject p = Instantiate(plusOne, slot4, Quaternion.identity);
-                p.transform.parent = o.transform;
+                p.transform.parent = row.transform;
                 p.transform.localPosition = slot4;
             }
         }
@@ -145,7 +145,7 @@ public class Generator : MonoBehaviour {
             if (l1 == 1)
             {
                 GameObject p = Instantiate(plusOne, slot5, Quaternion.identity);
-                p.transform.parent = o.transform;
+                p.transform.parent = row.transform;
                 p.transform.localPosition = slot5;
             }
         }
@@ -154,7 +154,7 @@ public class Generator : MonoBehaviour {
         if (slot1Used == false && slot2Used == false && slot3Used == false && slot4Used == false && slot5Used == false)
         {
             GameObject p = Instantiate(box, slot1, Quaternion.identity);
-            p.transform.parent = o.transform;
+            p.transform.parent = row.transform;
             p.transform.localPosition = slot1;
         }
 
