@@ -65,8 +65,8 @@ public class AimLine : MonoBehaviour {
 		ball1.transform.localPosition = new Vector3 (center.x, center.y + (distance/10) * 2, center.z);
 
 
-		Vector2 objectPos = (Vector2)Camera.main.WorldToViewportPoint(transform.position);
-		Vector2 mousePosition = (Vector2)Camera.main.ScreenToViewportPoint(Input.mousePosition);
+		Vector2 objectPos = Camera.main.WorldToViewportPoint(transform.position);
+		Vector2 mousePosition = Camera.main.ScreenToViewportPoint(Input.mousePosition);
 		float angel = AngleBetweenTwoPoints (objectPos, mousePosition);
 
 		// Atan2 gives a negative angle only when the pointer is above the launcher, so aiming is
