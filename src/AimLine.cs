@@ -67,19 +67,19 @@ public class AimLine : MonoBehaviour {
 
 		Vector2 objectPos = Camera.main.WorldToViewportPoint(transform.position);
 		Vector2 mousePosition = Camera.main.ScreenToViewportPoint(Input.mousePosition);
-		float angel = AngleBetweenTwoPoints (objectPos, mousePosition);
+		float pointerAngle = AngleBetweenTwoPoints (objectPos, mousePosition);
 
 		// Atan2 gives a negative angle only when the pointer is above the launcher, so aiming is
 		// allowed only in that half.
-		if (angel <= -180) {
+		if (pointerAngle <= -180) {
 			canShoot = false;
-		} else if (angel >= 0) {
+		} else if (pointerAngle >= 0) {
 			canShoot = false;
 		}
 
 		// smoothTime is a per-frame blend fraction: 1 snaps to the pointer, smaller values ease
 		// towards it.
-		transform.rotation= Quaternion.Euler(new Vector3 (0, 0, Mathf.LerpAngle (transform.eulerAngles.z, angel + 90, smoothTime)));
+		transform.rotation= Quaternion.Euler(new Vector3 (0, 0, Mathf.LerpAngle (transform.eulerAngles.z, pointerAngle + 90, smoothTime)));
 
 		if (canShoot) {
 			ball1.SetActive (true);
