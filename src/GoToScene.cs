@@ -14,7 +14,7 @@ public class GoToScene : MonoBehaviour {
         StartCoroutine(ExitScene());
     }
 
-    //After 1 second gost to that scene
+    //After 1 second go to that scene
     IEnumerator ExitScene() {
         // Realtime wait, so the one-second fade still finishes when Time.timeScale is 0 from
         // pausing.
