@@ -7,7 +7,7 @@ using static Host;
 // The stand-in keeps the engine's state in statics.
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-public class JobTests {
+public class GameTests {
 	const string Store = "http://play.google.com/store/apps/details?id=com.MellaRen.BallBreakout";
 	GameScene game;
 
