@@ -17,7 +17,6 @@ namespace UnityEngine {
 		public static Vector3 operator - (Vector3 a, Vector3 b) => new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator * (Vector3 a, float d) => new Vector3 (a.x * d, a.y * d, a.z * d);
 		public static float Distance (Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static Vector3 Lerp (Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp (t, 0, 1);
 		public static float Angle (Vector3 a, Vector3 b) {
 			float m = a.magnitude * b.magnitude;
 			return m == 0 ? 0 : MathF.Acos (Mathf.Clamp ((a.x * b.x + a.y * b.y + a.z * b.z) / m, -1, 1)) * Mathf.Rad2Deg;
